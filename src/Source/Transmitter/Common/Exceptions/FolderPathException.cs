@@ -1,0 +1,24 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Torritix.Astra.Sdk.Transmitter.Common.Exceptions
+{
+    [ExcludeFromCodeCoverage]
+    [Serializable]
+    public class FolderPathException : AccessViolationException
+    {
+        public FolderPathException()
+        {
+        }
+
+        public FolderPathException(string message)
+            : base(message)
+        {
+        }
+
+        public FolderPathException(string message, Exception inner)
+            : base(message, inner)
+        {
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Torritix.Astra.Sdk.Transmitter.Common.Metadata.EventHub;
+
+public class EventHubMessageProfile : MessageProfile
+{
+}

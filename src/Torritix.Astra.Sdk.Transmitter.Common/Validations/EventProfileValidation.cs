@@ -1,0 +1,19 @@
+using Torritix.Astra.Sdk.Transmitter.Common.Metadata;
+using FluentValidation;
+using System.Diagnostics.CodeAnalysis;
+namespace Torritix.Astra.Sdk.Transmitter.Common.Validations
+{
+    [ExcludeFromCodeCoverage]
+    public class EventProfileValidation : AbstractValidator<EventProfile>
+    {
+        public EventProfileValidation()
+        {
+            RuleFor(appPro => appPro.CollectingAgent).NotEmpty().WithMessage("Required CA property is either missing, null or empty.");
+            RuleFor(appPro => appPro.CollectingVersion).NotEmpty().WithMessage("Required CV property is either missing, null or empty.");
+            RuleFor(appPro => appPro.TransmitterAgent).NotEmpty().WithMessage("Required TA property is either missing, null or empty.");
+            RuleFor(appPro => appPro.TransmitterVersion).NotEmpty().WithMessage("Required TV property is either missing, null or empty.");
+            RuleFor(appPro => appPro.TelemetryID).NotEmpty().WithMessage("Required TelemetryID property is either missing, null or empty.");
+            RuleFor(appPro => appPro.EventDateTime).NotEmpty().WithMessage("Required EDT property is either missing, null or empty.");
+        }
+    }
+}
