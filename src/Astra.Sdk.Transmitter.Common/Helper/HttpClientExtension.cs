@@ -31,8 +31,19 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
 
             return await _retry.HttpInvoker(async () =>
             {
-               return await client.SendAsync(request).ConfigureAwait(false);
+               return await client.SendAsync(CopyOf(request)).ConfigureAwait(false);
             }, RetryOptionEnumeration.ExponentialWaitandretry, retryEntity).ConfigureAwait(false);
+        }
+
+        // A request message can be sent only once, so each attempt sends a copy of it
+        private static HttpRequestMessage CopyOf(HttpRequestMessage request)
+        {
+            var copy = new HttpRequestMessage(request.Method, request.RequestUri) { Content = request.Content };
+            foreach (var header in request.Headers)
+            {
+                copy.Headers.TryAddWithoutValidation(header.Key, header.Value);
+            }
+            return copy;
         }
     }
 }

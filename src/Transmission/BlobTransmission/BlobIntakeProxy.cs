@@ -100,7 +100,7 @@ public sealed class BlobIntakeProxy : IntakeProxyBase, IBlobIntakeProxy
             apiUrl = DomainUrlConfigurationHelper.Instance.GetBlobIntakeOnDemandUrl();
         }
             
-        var httpClient = HttpClientHelper.GetDefaultHttpClient(request.Configuration, apiUrl, request.Message.ProxySettings);
+        var httpClient = _instance.Value._httpClient ?? HttpClientHelper.GetDefaultHttpClient(request.Configuration, apiUrl, request.Message.ProxySettings);
 
 #pragma warning disable CA2000
         var httpRequest = new HttpRequestMessage(HttpMethod.Post, apiUrl);
