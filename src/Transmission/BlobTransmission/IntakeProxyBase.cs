@@ -44,8 +44,6 @@ public abstract class IntakeProxyBase
             return new ApiUploadRepsonse { IsSuccess = true, ForceConfigRefresh = uploadResult?.ForceConfigRefresh == 1 };
         }
 
-        apiResponse.TryParseJson(out ApiErrorResponse errorResponse);
-
         if (response.StatusCode == HttpStatusCode.Unauthorized)
         {
             if (apiResponse.TryParseJson(out AuthErrorResponse authErrorResponse))
@@ -64,6 +62,7 @@ public abstract class IntakeProxyBase
             throw new Exceptions.HttpRetryException($"Error Message: {response.StatusCode}");
         }
 
+        apiResponse.TryParseJson(out ApiErrorResponse errorResponse);
         string statusCode = ((int)response.StatusCode).ToString();
         string errorMessage = errorResponse?.Error?.Message ?? errorResponse?.Errors?.FirstOrDefault()?.Message ?? response.ReasonPhrase;
 
