@@ -41,4 +41,18 @@ public class CachePolicyTests
         Assert.Null(CachePolicy.Instance.GetDisableApiConfiguration("6100", AppId));
         Assert.DoesNotContain("6100/", Store["DisableTXConfigv1"]);
     }
+
+    [Fact]
+    public async Task DisablePeriod_StaysStoredWhenItIsLoadedAgain()
+    {
+        Store["DisableTXConfigv1"] = $"[{{\"Id\":\"6102/{AppId}\",\"ExpiryDateTime\":\"{DateTime.Now.AddMinutes(10):o}\"}}]";
+
+        _ = new TransmissionConfigProxy();
+        _ = new TransmissionConfigProxy();
+        // A replaced entry's eviction callback runs on the thread pool and would drop the stored period.
+        await Task.Delay(500);
+
+        Assert.Contains($"6102/{AppId}", Store["DisableTXConfigv1"]);
+        Assert.NotNull(CachePolicy.Instance.GetDisableApiConfiguration("6102", AppId));
+    }
 }

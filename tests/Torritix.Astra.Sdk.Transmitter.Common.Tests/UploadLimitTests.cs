@@ -40,4 +40,12 @@ public class UploadLimitTests
         Assert.Equal((false, 1, 0), TransmissioUploadLimitHelper.UploadLimitExceeded(3001, AppId, 3));
         Assert.Equal(1, TransmissioUploadLimitHelper.IncrementUploadCount(3001, AppId, 3));
     }
+
+    [Fact]
+    public void DailyLimitWithoutAnAction_TakesTheDefaultAction()
+    {
+        LoadConfiguration("""{"schms":[{"id":3002,"ucdl":{"cnt":1}}]}""");
+
+        Assert.Equal((false, 1, 0), TransmissioUploadLimitHelper.UploadLimitExceeded(3002, AppId, 3));
+    }
 }

@@ -64,7 +64,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
                     DisableTransmissionCacheHelper.RemoveCacheConfig(key as string);
                 });
 
-            if (MemoryCache.TryGetValue(strKey, out string clientId) == false)
+            if (MemoryCache.TryGetValue(strKey, out DisableApiConfiguration _) == false)
             {
                 MemoryCache.Set(strKey, DisableApiConfigurationcachedMetrics, cacheEntryOptions);
             }

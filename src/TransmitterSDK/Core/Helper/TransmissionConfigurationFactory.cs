@@ -125,7 +125,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                 };
 
             uploadCntLimit.FailedUploadCount ??= DefaultFailedUploadLimit;
-            uploadCntLimit.FailedQuotaTxActionKey ??= 1;
+            uploadCntLimit.QuotaTransmissionActionKey ??= 1;
 
             return uploadCntLimit;
         }
