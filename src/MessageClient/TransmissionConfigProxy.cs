@@ -274,7 +274,7 @@ public class TransmissionConfigProxy : ITransmissionConfigProxy
     /// <param name="response">response message</param>
     /// <returns>NA</returns>
     /// <exception cref="UnAuthorizedDeviceRegException">Explicit exception to host the server sent device registration flow request</exception>
-    private void ValidateResponseForUnAuthError(string errorResponse, HttpResponseMessage response)
+    internal static void ValidateResponseForUnAuthError(string errorResponse, HttpResponseMessage response)
     {
         if (string.IsNullOrEmpty(errorResponse))
         {

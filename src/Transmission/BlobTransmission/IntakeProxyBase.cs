@@ -4,6 +4,7 @@ using Torritix.Astra.Sdk.Transmitter.Common.Entities;
 using Torritix.Astra.Sdk.Transmitter.Common.Exceptions;
 using Torritix.Astra.Sdk.Transmitter.Common.Helper;
 using Torritix.Astra.Sdk.Transmitter.Common.Logging;
+using Torritix.Astra.Sdk.Transmitter.Common.MessageClient;
 using Torritix.Astra.Sdk.Transmitter.Common.Metadata;
 using Torritix.Astra.Sdk.Transmitter.Common.RetryLogic;
 
@@ -14,16 +15,6 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Intake;
 /// </summary>
 public abstract class IntakeProxyBase
 {
-    /// <summary>
-    /// ReRegisterDeviceErrCodeStart starts with errorcode 10050 which defines server request device re-register
-    /// </summary>
-    private const long ReRegisterDeviceErrCodeStart = 10050;
-
-    /// <summary>
-    /// ReRegisterDeviceErrCodeEnd ends with errorcode 10099 which defines server request device re-register
-    /// </summary>
-    private const long ReRegisterDeviceErrCodeEnd = 10099;
-
     /// <summary>
     /// Validates the intake response
     /// </summary>
@@ -46,19 +37,8 @@ public abstract class IntakeProxyBase
 
         if (response.StatusCode == HttpStatusCode.Unauthorized)
         {
-            if (apiResponse.TryParseJson(out AuthErrorResponse authErrorResponse))
-            {
-                // if persisted, will add the offset to the system time
-                ServerOffsetCacheHelper.Instance.PersistServerOffset(authErrorResponse);
-
-                if (authErrorResponse?.Error?.Code >= ReRegisterDeviceErrCodeStart &&
-                    authErrorResponse?.Error?.Code <= ReRegisterDeviceErrCodeEnd)
-                {
-                    SDKLogger.Error($"The server has requested the device to be re-registered. ErrorCode={authErrorResponse?.Error?.Code}");
-                    throw new UnAuthorizedDeviceRegException($"Error Message: {response.StatusCode}");
-                }
-            }
-
+            // keeps the server offset, and throws UnAuthorizedDeviceRegException when the server asks to re-register the device
+            TransmissionConfigProxy.ValidateResponseForUnAuthError(apiResponse, response);
             throw new Exceptions.HttpRetryException($"Error Message: {response.StatusCode}");
         }
 
