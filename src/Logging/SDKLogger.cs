@@ -91,9 +91,9 @@ public static class SDKLogger
             SecureFileHelper.CreateSecureDirectory(configuration.FolderPath, ASTRA_TRANSMISSION_LOG_FOLDER);
 
             string logFile = Path.Combine(Path.Combine(configuration.FolderPath, ASTRA_TRANSMISSION_LOG_FOLDER), $"{configuration.SdkLogFileName}.log");
-            LoggingLevelSwitch levelSwitch = new LoggingLevelSwitch(LogEventLevel.Information)
+            LoggingLevelSwitch levelSwitch = new LoggingLevelSwitch(LogEventLevel.Debug)
             {
-                MinimumLevel = LogEventLevel.Information
+                MinimumLevel = LogEventLevel.Debug
             };
 
             //Configure Serilog with file size control
@@ -207,5 +207,6 @@ public static class SDKLogger
     public static void Dispose()
     {
         Log.CloseAndFlush(); //Ensure the after the resource disposes, it will flush the things accordingly
+        _sdkLogger?.Dispose();
     }
 }

@@ -99,7 +99,7 @@ public class TransmissionConfigProxy : ITransmissionConfigProxy
             var result = Helper.TransmissionConfigCacheHelper.AddOrUpdateTransmissionConfigCache(transmissionConfigInfoResult);
             return result.TransmissionConfiguration;
         }
-        catch (Exception ex)
+        catch (Exception ex) when (ex is not UnAuthorizedDeviceRegException)
         {
             SDKLogger.Error(ex.Message ?? "");
 
@@ -226,7 +226,7 @@ public class TransmissionConfigProxy : ITransmissionConfigProxy
                 }
             }
         }
-        catch (Exception ex)
+        catch (Exception ex) when (ex is not UnAuthorizedDeviceRegException)
         {
             string exMsg = ex.Message.Contains("No such host is known") ? "Network disconnected or No such host is known." : ex.Message;
             Exceptions.InternetProxyExceptionHandler.CheckForAndThrowProxySettingsException(clientConfiguration.UserProxy, ex);

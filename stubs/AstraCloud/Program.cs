@@ -79,7 +79,7 @@ static IResult? Unauthorized(HttpRequest request)
     }
     catch (ArgumentException)
     {
-        return Error(StatusCodes.Status401Unauthorized, 10002, "Unreadable token.");
+        return Error(StatusCodes.Status401Unauthorized, 10050, "Unreadable token: register the device again.");
     }
 
     return token.ValidTo < DateTime.UtcNow

@@ -1,3 +1,5 @@
+using System.Reflection;
+using Microsoft.Extensions.Caching.Memory;
 using Torritix.Astra.Sdk.Transmitter.Common.DTO;
 using Torritix.Astra.Sdk.Transmitter.Common.MessageClient;
 using static Torritix.Astra.Sdk.Transmitter.Common.Tests.TestSupport;
@@ -18,8 +20,9 @@ public class CachePolicyTests
 
         CachePolicy.Instance.AddDisableTransmissionConfigCtrlToMemoryCache(1);
         Assert.Equal(1, CachePolicy.Instance.GetCachedTransmissionCtrlConfigInfo().DisableTransmissionDurationInMinutes);
-        // A period that ends at once lifts it again, so that the other tests reach the configuration service.
-        CachePolicy.Instance.AddDisableTransmissionConfigCtrlToMemoryCache(0);
+        // The period is lifted again, so that the other tests reach the configuration service.
+        var memoryCache = (IMemoryCache)typeof(CachePolicy).GetProperty("MemoryCache", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
+        memoryCache.Remove("txctrlcnfg");
         Assert.Null(CachePolicy.Instance.GetCachedTransmissionCtrlConfigInfo());
     }
 

@@ -52,6 +52,11 @@ public class CloudServicesTests : IClassFixture<StandIn>
     [Fact]
     public async Task Configuration_TakesTheUseYourCacheReplyAndSurvivesTheServiceDown()
     {
+        // With nothing cached, a "use your cache" reply leaves the cache empty.
+        TransmissionConfigCacheHelper.localTransmissionConfigCache = null;
+        var nothingCached = new TransmissionConfigInfo { TransmissionConfiguration = new TransmissionConfigurationRoot { ShouldUseCache = true, CacheTimeInMinutes = 60 } };
+        Assert.Null(TransmissionConfigCacheHelper.AddOrUpdateTransmissionConfigCache(nothingCached).TransmissionConfiguration);
+
         var token = Jwt(TimeSpan.FromHours(1));
         var fetched = await LoadAsync(_standIn.Url, token, forceRefresh: true);
 
@@ -68,7 +73,7 @@ public class CloudServicesTests : IClassFixture<StandIn>
     }
 
     [Fact]
-    public async Task Configuration_KeepsTheServerClockOffsetOnAnExpiredToken()
+    public async Task Configuration_KeepsTheServerClockOffsetOrSignalsAReRegistration()
     {
         DropCachedToken();
         Store.TryRemove("SrvOffset", out _);
@@ -77,6 +82,9 @@ public class CloudServicesTests : IClassFixture<StandIn>
 
         Assert.True(Store.ContainsKey("SrvOffset"));
         Assert.InRange(ServerOffsetCacheHelper.Instance.GetServerOffset()!.Value.TotalSeconds, -5, 5);
+
+        // The stand-in asks the device to register again when it can't read the token.
+        await Assert.ThrowsAsync<UnAuthorizedDeviceRegException>(() => LoadAsync(_standIn.Url, "unreadable", forceRefresh: true));
     }
 
     private static UploadBlobRequest Upload(string appId, string fileName, string content) => new()

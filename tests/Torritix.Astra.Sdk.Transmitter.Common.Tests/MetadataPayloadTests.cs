@@ -71,6 +71,11 @@ public class MetadataPayloadTests
         Assert.Equal("{FN:file.zip,FS:300,BP:https://account.example/container/file.zip?sv=1&sig=***,RTY:2,EX:Timeout}", blob["PL"]!["Value"]!.ToString());
         Assert.Equal(3, (int)blob["MData"]!["MsgTypeProfile"]!["IGT"]!);
 
+        // Fields that the message lacks stay empty; a repeated one keeps its last value.
+        result.Exception = new Exception("Upload failed, Retries: 2, Retries: 3");
+        var partial = JObject.Parse(new BlobStorageMetadata().GetMetaData(App(), Device(), Event(), 0, 100, Message(), result));
+        Assert.Equal("{FN:null,FS:null,BP:null,RTY:3,EX:null}", partial["PL"]!["Value"]!.ToString());
+
         result.Exception = new Exception("Upload refused");
         var file = JObject.Parse(new FileMetadata().GetMetaData(App(), Device(), Event(), 0, 100, FileMessage(), "path", result));
         Assert.Equal("Upload refused", file["PL"]!["Value"]!.ToString());

@@ -81,8 +81,11 @@ public sealed class BlobIntakeProxy : IntakeProxyBase, IBlobIntakeProxy
                 }, RetryOptionEnumeration.ExponentialWaitandretry, retryEntities).ConfigureAwait(false);
             }
 
-            var apiResponse = await httpResponseMessage.Content.ReadAsStringAsync(token).ConfigureAwait(false);
-            return ValidateResponse(request.Message, request.AppProfile, schemaMessage, httpResponseMessage, apiResponse);
+            using (httpResponseMessage)
+            {
+                var apiResponse = await httpResponseMessage.Content.ReadAsStringAsync(token).ConfigureAwait(false);
+                return ValidateResponse(request.Message, request.AppProfile, schemaMessage, httpResponseMessage, apiResponse);
+            }
         }
         catch (Exception ex)
         {

@@ -38,7 +38,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         /// <summary>
         /// Gets or sets a value indicating MemoryCache.
         /// </summary>
-        private static IMemoryCache? MemoryCache { get; set; }
+        private static IMemoryCache? MemoryCache { get; set; } = new MemoryCache(new MemoryCacheOptions());
 
         /// <summary>
         /// Adds the disable API configuration to the cache under the given key, with its expiry time.
@@ -256,7 +256,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
                 .AddExpirationToken(cancellationChangeToken);
 
             string strKey = "txctrlcnfg";
-            if (MemoryCache.TryGetValue(strKey, out string clientId) == false)
+            if (MemoryCache.TryGetValue(strKey, out DisableTransmissionControlConfig _) == false)
             {
                 MemoryCache.Set(strKey, durationToDisableCallToAPI, cacheEntryOptions);
             }

@@ -39,7 +39,7 @@ public static class BlobStorageMetadataPayload
             },
             BlobStorageMessageProfile = new BlobStorageMessageProfile
             {
-                DirectUploadTimeInMS = uploadTimeInMS.ToString(),
+                DirectUploadTimeInMS = uploadTimeInMS.ToString(CultureInfo.InvariantCulture),
                 EventSentUtc = utctimestamp,
                 OriginalSizeBytes = originalSizeBytes,
                 EventUniqueId = eventId
@@ -50,7 +50,7 @@ public static class BlobStorageMetadataPayload
     private static FileMetadataProfiles GetFileMetadataProfiles(FileUploadMessage message,
         ApplicationProfile applicationProfile,
         DeviceProfile deviceProfile,
-        EventProfile eventProfile, double uploadTimeInMS, int originalSizeBytes,
+        EventProfile eventProfile, double uploadTimeInMS, long originalSizeBytes,
         int ingestionType, Guid eventId)
     {
         string utctimestamp = DateTime.UtcNow.ToString(
@@ -75,9 +75,9 @@ public static class BlobStorageMetadataPayload
 
             FileMessageProfile = new FileMessageProfile
             {
-                DirectUploadTimeInMS = uploadTimeInMS.ToString(),
+                DirectUploadTimeInMS = uploadTimeInMS.ToString(CultureInfo.InvariantCulture),
                 EventSentUtc = utctimestamp,
-                OriginalSizeBytes = message.OriginalByteSize,
+                OriginalSizeBytes = originalSizeBytes,
                 EventUniqueId = eventId,
                 Checksum = message.Checksum,
                 CompressedSizeBytes = message.CompressedByteSize,
@@ -118,7 +118,13 @@ public static class BlobStorageMetadataPayload
                 true);
         }
 
-        if (!uploadResult!.Success)
+        if (uploadResult == null)
+        {
+            throw new PreconditionException("Failed to find blob upload result to prepare metadata",
+                true);
+        }
+
+        if (!uploadResult.Success)
         {
             metadata.Payload = GetPayloadForFailedBlobUpload(uploadResult);
             int originalSizeInBytes = System.Text.Encoding.UTF8.GetBytes(metadata.Payload.ToString()).Length;
@@ -130,7 +136,7 @@ public static class BlobStorageMetadataPayload
         {
             metadata.Payload = filePath;
             metadata.Metadata = GetFileMetadataProfiles(message, applicationProfile, deviceProfile,
-                eventProfile, uploadTimeInMS, originalSizeBytes,
+                eventProfile, uploadTimeInMS, message.OriginalByteSize,
                 (int)IngestionMessageType.IngestionType.FILEUPLOAD, uploadResult.EUID);
         }
 
@@ -226,17 +232,17 @@ public static class BlobStorageMetadataPayload
                 string[] splitAttribute = str.Split(": ");
                 if (splitAttribute.Length > 1)
                 {
-                    exceptionMap.Add(splitAttribute[0].Trim(), splitAttribute[1]);
+                    exceptionMap[splitAttribute[0].Trim()] = splitAttribute[1];
                 }
             }
 
             return JsonHelper.MessageUpload(JsonConvert.SerializeObject(new BlobStorageExceptionMetadata()
             {
-                BlobPath = exceptionMap["BlobPath"]?.ToString(),
-                Exception = exceptionMap["Exception"]?.ToString(),
-                FileName = exceptionMap["FileName"]?.ToString(),
-                FileSizeInBytes = exceptionMap["FileSizeInBytes"].ToString(),
-                Retries = exceptionMap["Retries"]?.ToString()
+                BlobPath = exceptionMap.GetValueOrDefault("BlobPath")?.ToString(),
+                Exception = exceptionMap.GetValueOrDefault("Exception")?.ToString(),
+                FileName = exceptionMap.GetValueOrDefault("FileName")?.ToString(),
+                FileSizeInBytes = exceptionMap.GetValueOrDefault("FileSizeInBytes")?.ToString(),
+                Retries = exceptionMap.GetValueOrDefault("Retries")?.ToString()
             }).Replace(Environment.NewLine, string.Empty).Replace("\"", string.Empty));
         }
         else

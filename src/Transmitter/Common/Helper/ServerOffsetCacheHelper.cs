@@ -59,7 +59,10 @@ public class ServerOffsetCacheHelper
         {
             SDKLogger.Error($"Failed to load serveroffset.", ex, LoggerComponentName.TXSDK);
         }
-        return _currentServerOffsetTimeSpan;
+        lock (InstanceLock)
+        {
+            return _currentServerOffsetTimeSpan;
+        }
     }
 
     /// <summary>

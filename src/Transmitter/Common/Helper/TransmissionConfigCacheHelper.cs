@@ -69,7 +69,8 @@ public class TransmissionConfigCacheHelper
             localTransmissionConfigCache.TransmissionConfiguration ??= config.TransmissionConfiguration;
         }
         if (config.TransmissionConfiguration != null &&
-            config.TransmissionConfiguration.ShouldUseCache)
+            config.TransmissionConfiguration.ShouldUseCache &&
+            localTransmissionConfigCache.TransmissionConfiguration != null)
         {
             localTransmissionConfigCache.TransmissionConfiguration.ExpiryDateTime =
                         DateTime.Now.AddMinutes(config.TransmissionConfiguration.CacheTimeInMinutes);
