@@ -155,18 +155,18 @@ public class TransmissionConfigProxy : ITransmissionConfigProxy
 
                 SDKLogger.Info("TX service is called with CID:" + correlationId + ".");
                 HttpResponseMessage response = await httpClient.PostAsJsonAsync(request, transmissionConfigRequest, new RetryEntities());
-                string errorResponse = await response.Content.ReadAsStringAsync();
+                string responseContent = await response.Content.ReadAsStringAsync();
 
                 if (response.StatusCode == HttpStatusCode.Unauthorized)
                 {
                     //Add Transmission Config Ctrl config to in-memory cache
-                    if (Helper.JsonValidateHelper.TryParseJson(errorResponse, out ApiErrorResponse apiErrorResponse))
+                    if (Helper.JsonValidateHelper.TryParseJson(responseContent, out ApiErrorResponse apiErrorResponse))
                     {
                         AddTransmissionConfigCtrlToMemoryCache(apiErrorResponse);
                     }
 
                     //Validate for server request to reregister the device
-                    ValidateResponseForUnAuthError(errorResponse, response);
+                    ValidateResponseForUnAuthError(responseContent, response);
 
                     throw new Exceptions.HttpRetryException($"Error Message: {response.StatusCode}");
                 }
@@ -174,7 +174,7 @@ public class TransmissionConfigProxy : ITransmissionConfigProxy
                 if (response.IsSuccessStatusCode)
                 {
                     Helper.HttpClientHelper.CacheToken(token);
-                    TransmissionConfigInfo result = JsonConvert.DeserializeObject<TransmissionConfigInfo>(errorResponse);
+                    TransmissionConfigInfo result = JsonConvert.DeserializeObject<TransmissionConfigInfo>(responseContent);
                     if (result?.TransmissionConfiguration != null)
                     {
                         SDKLogger.Info($"Received transmission config having RKey:{result.TransmissionConfiguration.RuleKey} and UseCache:{result.TransmissionConfiguration.ShouldUseCache}");
@@ -195,7 +195,7 @@ public class TransmissionConfigProxy : ITransmissionConfigProxy
                 else
                 {
                     ApiErrorResponse? errResponse = null;
-                    if (Helper.JsonValidateHelper.TryParseJson(errorResponse, out errResponse) && errResponse != null)
+                    if (Helper.JsonValidateHelper.TryParseJson(responseContent, out errResponse) && errResponse != null)
                     {
                         //Add Transmission Config Ctrl config to in-memory cache
                         AddTransmissionConfigCtrlToMemoryCache(errResponse);

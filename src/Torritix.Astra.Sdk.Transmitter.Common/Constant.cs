@@ -78,8 +78,8 @@ namespace Torritix.Astra.Sdk.Transmitter.Common
         public const string TelemetryID = "tid";
         public const string EventDateTime = "edt";
         public const string BundleId = "bid";
-        internal const string BlobIntaekUrl = "CJWTToken";
-        internal const string EventIntaekUrl = "CJWTToken";
+        internal const string BlobIntakeUrl = "CJWTToken";
+        internal const string EventIntakeUrl = "CJWTToken";
         public const string DisableTransmissionDurationInMinute = "distransdurinmin";
         public const string EpochServerDateTime = "epochServerDateTime";
         public const string ForceConfigRefresh = "fcnfref";

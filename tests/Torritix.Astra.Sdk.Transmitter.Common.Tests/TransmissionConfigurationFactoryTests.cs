@@ -57,7 +57,7 @@ public class TransmissionConfigurationFactoryTests
         const string onDemandApp = "0f75f091-c0a2-4880-b76f-b227dce5bc60";
         Assert.True(Factory.OnDemandRouteEnabled(1013, onDemandApp));
         var retry = Factory.GetHttpPollyRetryPolicy(1013, onDemandApp);
-        Assert.Equal((true, 1), (retry.HtttpRetryEnabled, retry.HttpRetryCount));
+        Assert.Equal((true, 1), (retry.HttpRetryEnabled, retry.HttpRetryCount));
         Assert.Contains("SAAppId", Factory.GetAppMetadataHeaders(1013, onDemandApp));
         Assert.Equal(3, Factory.GetSAAppIds(1000, AppId).Length);
 

@@ -222,9 +222,9 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
         private static IWebProxy GetDefaultProxy()
         {
             // The implementation to read configuration from HttpClient.
-            var httpClient = HttpClient.DefaultProxy;
-            httpClient.Credentials = CredentialCache.DefaultCredentials;
-            return httpClient;
+            var defaultProxy = HttpClient.DefaultProxy;
+            defaultProxy.Credentials = CredentialCache.DefaultCredentials;
+            return defaultProxy;
         }
 
         private static bool ValidateProxy(ProxySettings proxySettings)

@@ -21,12 +21,12 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
 
         public static bool ShouldRetryToUploadPayload(string retryCounterKeyName, int maxRetryCount)
         {
-            var retryCnt = DataPersistentStorageSubscriber.GetCache(retryCounterKeyName);
-            if (retryCnt != null)
+            var retryCounter = DataPersistentStorageSubscriber.GetCache(retryCounterKeyName);
+            if (retryCounter != null)
             {
-                var upldtime = int.Parse(retryCnt.Split(SplitRetryCountString)[1]);
-                upldtime++;
-                if ((retryCnt.Split(SplitRetryCountString)[0] == DateTime.UtcNow.ToShortDateString()) && upldtime > maxRetryCount)
+                var retryCount = int.Parse(retryCounter.Split(SplitRetryCountString)[1]);
+                retryCount++;
+                if ((retryCounter.Split(SplitRetryCountString)[0] == DateTime.UtcNow.ToShortDateString()) && retryCount > maxRetryCount)
                 {
                     return false;
                 }
@@ -38,17 +38,17 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
         {
             try
             {
-                var Upldtime = 1;
-                var retryCnt = DataPersistentStorageSubscriber.GetCache(retryCounterKeyName);
-                if (retryCnt != null)
+                var retryCount = 1;
+                var retryCounter = DataPersistentStorageSubscriber.GetCache(retryCounterKeyName);
+                if (retryCounter != null)
                 {
-                    if (retryCnt.Split(SplitRetryCountString)[0] == DateTime.UtcNow.ToShortDateString())
+                    if (retryCounter.Split(SplitRetryCountString)[0] == DateTime.UtcNow.ToShortDateString())
                     {
-                        Upldtime = int.Parse(retryCnt.Split(SplitRetryCountString)[1]);
-                        Upldtime++;
+                        retryCount = int.Parse(retryCounter.Split(SplitRetryCountString)[1]);
+                        retryCount++;
                     }
                 }
-                DataPersistentStorageSubscriber.OnCacheModification(retryCounterKeyName, DateTime.UtcNow.ToShortDateString() + SplitRetryCountString + Upldtime.ToString());
+                DataPersistentStorageSubscriber.OnCacheModification(retryCounterKeyName, DateTime.UtcNow.ToShortDateString() + SplitRetryCountString + retryCount.ToString());
             }
             catch (Exception ex)
             {
@@ -75,13 +75,13 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
             }
         }
 
-        public static void GetRetryEntities(int schemaId, string appplicationId, out RetryEntities retryEntities)
+        public static void GetRetryEntities(int schemaId, string applicationId, out RetryEntities retryEntities)
         {
             retryEntities = new RetryEntities();
-            HttpPollyRetryPolicy httpPollyRetryPolicy = TransmissionConfigurationFactory.Instance.GetHttpPollyRetryPolicy(schemaId, appplicationId);
+            HttpPollyRetryPolicy httpPollyRetryPolicy = TransmissionConfigurationFactory.Instance.GetHttpPollyRetryPolicy(schemaId, applicationId);
             if (httpPollyRetryPolicy != null)
             {
-                var retryEnabled = httpPollyRetryPolicy.HtttpRetryEnabled;
+                var retryEnabled = httpPollyRetryPolicy.HttpRetryEnabled;
                 if (retryEnabled != null && retryEnabled == true)
                 {
                     // extract retry entities

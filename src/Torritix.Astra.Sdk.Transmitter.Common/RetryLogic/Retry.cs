@@ -29,8 +29,8 @@ public class Retry
     {
         var retryCount = 1;
         var retryOptions = FetchRetryAttempts(retryEntities, retryStrategy);
-        return await Policy.HandleResult<HttpResponseMessage>(statusCode =>
-                httpStatusCodes.Contains(statusCode.StatusCode))
+        return await Policy.HandleResult<HttpResponseMessage>(httpResponse =>
+                httpStatusCodes.Contains(httpResponse.StatusCode))
             .Or<HttpRequestException>()
             .Or<SocketException>()
             .WaitAndRetryAsync(retryEntities.WaitandRetryMaxRetryCount,

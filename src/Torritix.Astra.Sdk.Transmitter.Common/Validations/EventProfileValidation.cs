@@ -8,12 +8,12 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Validations
     {
         public EventProfileValidation()
         {
-            RuleFor(appPro => appPro.CollectingAgent).NotEmpty().WithMessage("Required CA property is either missing, null or empty.");
-            RuleFor(appPro => appPro.CollectingVersion).NotEmpty().WithMessage("Required CV property is either missing, null or empty.");
-            RuleFor(appPro => appPro.TransmitterAgent).NotEmpty().WithMessage("Required TA property is either missing, null or empty.");
-            RuleFor(appPro => appPro.TransmitterVersion).NotEmpty().WithMessage("Required TV property is either missing, null or empty.");
-            RuleFor(appPro => appPro.TelemetryID).NotEmpty().WithMessage("Required TelemetryID property is either missing, null or empty.");
-            RuleFor(appPro => appPro.EventDateTime).NotEmpty().WithMessage("Required EDT property is either missing, null or empty.");
+            RuleFor(eventPro => eventPro.CollectingAgent).NotEmpty().WithMessage("Required CA property is either missing, null or empty.");
+            RuleFor(eventPro => eventPro.CollectingVersion).NotEmpty().WithMessage("Required CV property is either missing, null or empty.");
+            RuleFor(eventPro => eventPro.TransmitterAgent).NotEmpty().WithMessage("Required TA property is either missing, null or empty.");
+            RuleFor(eventPro => eventPro.TransmitterVersion).NotEmpty().WithMessage("Required TV property is either missing, null or empty.");
+            RuleFor(eventPro => eventPro.TelemetryID).NotEmpty().WithMessage("Required TelemetryID property is either missing, null or empty.");
+            RuleFor(eventPro => eventPro.EventDateTime).NotEmpty().WithMessage("Required EDT property is either missing, null or empty.");
         }
     }
 }

@@ -15,19 +15,19 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Validations
         {
             var strResult = new StringBuilder();
             var messageValidator = new MessageProfileValidation();
-            var appvalidator = new ApplicationProfileValidation();
-            var msgvalidator = new MessageTypeProfileValidation();
-            var devprofvalidator = new DeviceProfileValidation();
-            var envProftvalidator = new EventProfileValidation();
+            var applicationValidator = new ApplicationProfileValidation();
+            var messageTypeValidator = new MessageTypeProfileValidation();
+            var deviceValidator = new DeviceProfileValidation();
+            var eventValidator = new EventProfileValidation();
             ValidationResult messageValidationResult = messageValidator.Validate(messageProfile);
-            ValidationResult applicationValidationResult = appvalidator.Validate(applicationProfile);
-            ValidationResult messageTypeValidationResult = msgvalidator.Validate(messageTypeProfile);
-            ValidationResult deviceValidationResult = devprofvalidator.Validate(deviceProfile);
-            ValidationResult envValidationResult = envProftvalidator.Validate(eventProfile);
+            ValidationResult applicationValidationResult = applicationValidator.Validate(applicationProfile);
+            ValidationResult messageTypeValidationResult = messageTypeValidator.Validate(messageTypeProfile);
+            ValidationResult deviceValidationResult = deviceValidator.Validate(deviceProfile);
+            ValidationResult eventValidationResult = eventValidator.Validate(eventProfile);
 
             if (!messageValidationResult.IsValid || !applicationValidationResult.IsValid ||
                 !messageTypeValidationResult.IsValid || !deviceValidationResult.IsValid ||
-                !envValidationResult.IsValid)
+                !eventValidationResult.IsValid)
             {
                 List<ValidationFailure> failures = new List<ValidationFailure>();
                 if (!messageValidationResult.IsValid)
@@ -50,9 +50,9 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Validations
                     failures.AddRange(deviceValidationResult.Errors);
                 }
 
-                if (!envValidationResult.IsValid)
+                if (!eventValidationResult.IsValid)
                 {
-                    failures.AddRange(envValidationResult.Errors);
+                    failures.AddRange(eventValidationResult.Errors);
                 }
                 strResult.Append("{");
                 for (var errorIndex = 0; errorIndex < failures.Count; errorIndex++)

@@ -47,17 +47,17 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         /// <param name="durationToDisableCallToAPI">Time in min.</param>
         public void AddDisableApiToMemoryCache(string strKey, double durationToDisableCallToAPI)
         {
-            DisableApiConfiguration DisableApiConfigurationcachedMetrics = new() { DisableNextAPICallDurationInMin = durationToDisableCallToAPI };
+            DisableApiConfiguration disableApiConfiguration = new() { DisableNextAPICallDurationInMin = durationToDisableCallToAPI };
 
             MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
             var timeToLive = TimeSpan.FromMinutes(durationToDisableCallToAPI);
-            DateTime absoluteRegistraionTime = DateTime.Now.Add(timeToLive);
+            DateTime absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
 
             var cancellationChangeToken = new CancellationChangeToken(cancellationTokenSource.Token);
             var cacheEntryOptions = new MemoryCacheEntryOptions()
                 .SetPriority(CacheItemPriority.Normal)
-                .SetAbsoluteExpiration(absoluteRegistraionTime)
+                .SetAbsoluteExpiration(absoluteExpiration)
                 .AddExpirationToken(cancellationChangeToken)
                 .RegisterPostEvictionCallback((key, value, reason, state) =>
                 {
@@ -66,7 +66,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
 
             if (MemoryCache.TryGetValue(strKey, out DisableApiConfiguration _) == false)
             {
-                MemoryCache.Set(strKey, DisableApiConfigurationcachedMetrics, cacheEntryOptions);
+                MemoryCache.Set(strKey, disableApiConfiguration, cacheEntryOptions);
             }
         }
 
@@ -106,13 +106,13 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
             MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
 
             var timeToLive = TimeSpan.FromMinutes(transmissionConfiguration.CacheTimeInMinutes);
-            var absoluteRegistraionTime = DateTime.Now.Add(timeToLive);
+            var absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
 
             var cancellationChangeToken = new CancellationChangeToken(cancellationTokenSource.Token);
             var cacheEntryOptions = new MemoryCacheEntryOptions()
                 .SetPriority(CacheItemPriority.Normal)
-                .SetAbsoluteExpiration(absoluteRegistraionTime)
+                .SetAbsoluteExpiration(absoluteExpiration)
                 .AddExpirationToken(cancellationChangeToken);
 
             MemoryCache.Set(TransmissionConfigType.TransmissionConfig.ToString(), transmissionConfiguration, cacheEntryOptions);
@@ -141,13 +141,13 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         {
             MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
             var timeToLive = TimeSpan.FromMinutes(1440);
-            var absoluteRegistraionTime = DateTime.Now.Add(timeToLive);
+            var absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
 
             var cancellationChangeToken = new CancellationChangeToken(cancellationTokenSource.Token);
             var cacheEntryOptions = new MemoryCacheEntryOptions()
                 .SetPriority(CacheItemPriority.Normal)
-                .SetAbsoluteExpiration(absoluteRegistraionTime)
+                .SetAbsoluteExpiration(absoluteExpiration)
                 .AddExpirationToken(cancellationChangeToken);
 
             MemoryCache.Set("Uploadlimits", uploadLimits, cacheEntryOptions);
@@ -175,13 +175,13 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         {
             MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
             var timeToLive = TimeSpan.FromMinutes(1440);
-            var absoluteRegistraionTime = DateTime.Now.Add(timeToLive);
+            var absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
 
             var cancellationChangeToken = new CancellationChangeToken(cancellationTokenSource.Token);
             var cacheEntryOptions = new MemoryCacheEntryOptions()
                 .SetPriority(CacheItemPriority.Normal)
-                .SetAbsoluteExpiration(absoluteRegistraionTime)
+                .SetAbsoluteExpiration(absoluteExpiration)
                 .AddExpirationToken(cancellationChangeToken);
 
             MemoryCache.Set("Uploadlimits", uploadLimits, cacheEntryOptions);
@@ -209,13 +209,13 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         {
             MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
             var timeToLive = TimeSpan.FromMinutes(cacheMinutes);
-            var absoluteRegistraionTime = DateTime.Now.Add(timeToLive);
+            var absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
 
             var cancellationChangeToken = new CancellationChangeToken(cancellationTokenSource.Token);
             var cacheEntryOptions = new MemoryCacheEntryOptions()
                 .SetPriority(CacheItemPriority.Normal)
-                .SetAbsoluteExpiration(absoluteRegistraionTime)
+                .SetAbsoluteExpiration(absoluteExpiration)
                 .AddExpirationToken(cancellationChangeToken);
 
             MemoryCache.Set("CJWTToken", token, cacheEntryOptions);
@@ -242,23 +242,23 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         /// <param name="disableTransmissionDurationInMinutes">Time in min.</param>
         public void AddDisableTransmissionConfigCtrlToMemoryCache(int disableTransmissionDurationInMinutes)
         {
-            var durationToDisableCallToAPI = new DisableTransmissionControlConfig { DisableTransmissionDurationInMinutes = disableTransmissionDurationInMinutes };
+            var disableTransmissionControlConfig = new DisableTransmissionControlConfig { DisableTransmissionDurationInMinutes = disableTransmissionDurationInMinutes };
 
             MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
             var timeToLive = TimeSpan.FromMinutes(disableTransmissionDurationInMinutes);
-            DateTime absoluteRegistraionTime = DateTime.Now.Add(timeToLive);
+            DateTime absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
 
             var cancellationChangeToken = new CancellationChangeToken(cancellationTokenSource.Token);
             var cacheEntryOptions = new MemoryCacheEntryOptions()
                 .SetPriority(CacheItemPriority.Normal)
-                .SetAbsoluteExpiration(absoluteRegistraionTime)
+                .SetAbsoluteExpiration(absoluteExpiration)
                 .AddExpirationToken(cancellationChangeToken);
 
             string strKey = "txctrlcnfg";
             if (MemoryCache.TryGetValue(strKey, out DisableTransmissionControlConfig _) == false)
             {
-                MemoryCache.Set(strKey, durationToDisableCallToAPI, cacheEntryOptions);
+                MemoryCache.Set(strKey, disableTransmissionControlConfig, cacheEntryOptions);
             }
         }
 

@@ -13,7 +13,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO.Transmission
         /// Gets or sets a value indicating whether the HTTP retry is enabled
         /// </summary>
         [JsonProperty(Constant.HttpRetryEnabledKey)]
-        public bool? HtttpRetryEnabled { get; set; }
+        public bool? HttpRetryEnabled { get; set; }
 
         /// <summary>
         /// Gets or sets a value indicating the HTTP retry count

@@ -232,7 +232,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
             {
                 HttpRetryCount = DefaultHttpRetryCount,
                 HttpRetryExpValue = DefaultHttpRetryExpValue,
-                HtttpRetryEnabled = DefaultHttpRetryEnabled
+                HttpRetryEnabled = DefaultHttpRetryEnabled
             };
 
             var pollyRetryPolicy = application?.HTTPPollyRetryPolicy
@@ -243,7 +243,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
             {
                 if (SAOndemandUploadRequested(schemaId, applicationId))
                 {
-                    httpPollyRetryPolicy.HtttpRetryEnabled = true;
+                    httpPollyRetryPolicy.HttpRetryEnabled = true;
                     httpPollyRetryPolicy.HttpRetryCount = 1;
                     httpPollyRetryPolicy.HttpRetryExpValue = 1;
                 }
@@ -370,24 +370,24 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
         {
             var (application, schemaPolicy) = GetConfigurations(schemaId, applicationId);
 
-            var BlobIntakePayloadPolicy = new BlobIntakePayloadPolicy();
+            var blobIntakePayloadPolicy = new BlobIntakePayloadPolicy();
 
-            BlobIntakePayloadPolicy.MaxFileSizeInBytes = application?.BlobIntakePayloadPolicy?.MaxFileSizeInBytes
+            blobIntakePayloadPolicy.MaxFileSizeInBytes = application?.BlobIntakePayloadPolicy?.MaxFileSizeInBytes
                             ?? schemaPolicy?.BlobIntakePayloadPolicy?.MaxFileSizeInBytes
                             ?? _rootConfiguration?.SchemaConfiguration?.BlobIntakePayloadPolicy?.MaxFileSizeInBytes
                             ?? DefaultBlobMaxFileSizeInBytes;
 
-            BlobIntakePayloadPolicy.SupportedFileTypes = application?.BlobIntakePayloadPolicy?.SupportedFileTypes
+            blobIntakePayloadPolicy.SupportedFileTypes = application?.BlobIntakePayloadPolicy?.SupportedFileTypes
                             ?? schemaPolicy?.BlobIntakePayloadPolicy?.SupportedFileTypes
                             ?? _rootConfiguration?.SchemaConfiguration?.BlobIntakePayloadPolicy?.SupportedFileTypes
                             ?? DefaultBlobSupportedFileTypes;
 
-            BlobIntakePayloadPolicy.MaxFileCountPerBatch = application?.BlobIntakePayloadPolicy?.MaxFileCountPerBatch
+            blobIntakePayloadPolicy.MaxFileCountPerBatch = application?.BlobIntakePayloadPolicy?.MaxFileCountPerBatch
                             ?? schemaPolicy?.BlobIntakePayloadPolicy?.MaxFileCountPerBatch
                             ?? _rootConfiguration?.SchemaConfiguration?.BlobIntakePayloadPolicy?.MaxFileCountPerBatch
                             ?? DefaultMaxFileCountPerBatch;
 
-            return BlobIntakePayloadPolicy;
+            return blobIntakePayloadPolicy;
         }
 
         private (ApplicationConfigurations application, SchemaConfigurationPolicy schemaPolicy) GetConfigurations(int schemaId, string applicationId)

@@ -37,8 +37,8 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                     var cachedUploadLimits = CachePolicy.Instance.GetCachedUploadLimits() ?? LoadCachedUploadLimits();
                     if (cachedUploadLimits == null) { cachedUploadLimits = new Dictionary<string, string>(); }
                     // If we already processed earlier, lets just add the upload count
-                    var exstingUploadCount = cachedUploadLimits.TryGetValue(cacheKey, out var counterData);
-                    if (exstingUploadCount)
+                    var uploadCountExists = cachedUploadLimits.TryGetValue(cacheKey, out var counterData);
+                    if (uploadCountExists)
                     {
                         if (!string.IsNullOrEmpty(counterData))
                         {
@@ -53,7 +53,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                                 }
                                 else // Current day upload count , Lets add for our calculation
                                 {
-                                    uploadCount = int.TryParse(counterTempData[0], out var fileSeqNumber) ? fileSeqNumber : 0;
+                                    uploadCount = int.TryParse(counterTempData[0], out var storedCount) ? storedCount : 0;
                                 }
                             }
                         }
@@ -112,8 +112,8 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                     if (cachedUploadLimits == null) { cachedUploadLimits = new Dictionary<string, string>(); }
 
                     // If we already processed earlier, lets just add the upload count
-                    var exstingUploadCount = cachedUploadLimits.TryGetValue(cacheKey, out var counterData);
-                    if (exstingUploadCount)
+                    var uploadCountExists = cachedUploadLimits.TryGetValue(cacheKey, out var counterData);
+                    if (uploadCountExists)
                     {
                         if (!string.IsNullOrEmpty(counterData))
                         {
@@ -128,7 +128,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                                 }
                                 else // Current day upload count , Lets add for our calculation
                                 {
-                                    uploadCount = int.TryParse(counterTempData[0], out var fileSeqNumber) ? fileSeqNumber : 0;
+                                    uploadCount = int.TryParse(counterTempData[0], out var storedCount) ? storedCount : 0;
                                 }
                             }
                         }
@@ -198,8 +198,8 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                 var cacheKey = $"{schemaId}:{applicationId}:{priority}";
 
                 var cachedUploadLimits = CachePolicy.Instance.GetCachedUploadLimits() ?? LoadCachedUploadLimits();
-                var exstingUploadCount = cachedUploadLimits.TryGetValue(cacheKey, out var counterData);
-                if (exstingUploadCount && !string.IsNullOrEmpty(counterData))
+                var uploadCountExists = cachedUploadLimits.TryGetValue(cacheKey, out var counterData);
+                if (uploadCountExists && !string.IsNullOrEmpty(counterData))
                 {
                     var counterTempData = counterData.Split("::");
                     if (counterTempData.Length > 1)
@@ -235,8 +235,8 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                 var cacheKey = $"{schemaId}:{applicationId}:{priority}:fc";
                 var cachedUploadLimits = CachePolicy.GetCachedFailedUploadLimits() ?? LoadCachedFailedUploadLimits();
 
-                var exstingUploadCount = cachedUploadLimits.TryGetValue(cacheKey, out var counterData);
-                if (exstingUploadCount && !string.IsNullOrEmpty(counterData))
+                var uploadCountExists = cachedUploadLimits.TryGetValue(cacheKey, out var counterData);
+                if (uploadCountExists && !string.IsNullOrEmpty(counterData))
                 {
                     var counterTempData = counterData.Split("::");
                     if (counterTempData.Length > 1)
