@@ -36,7 +36,6 @@ public class ProcessIdEnricher : ILogEventEnricher
     private static int GetProcessId()
     {
         using var currentProcess = Process.GetCurrentProcess();
-        var pName = currentProcess.Id;
-        return pName;
+        return currentProcess.Id;
     }
 }

@@ -107,8 +107,7 @@ public class TransmissionConfigProxy : ITransmissionConfigProxy
             if (lclCache?.TransmissionConfiguration != null)
             {
                 SDKLogger.Info("Loaded Transmission Configuration from the existing local cache for continuity.");
-                var transmissionConfigInfoResult = lclCache;
-                var result = Helper.TransmissionConfigCacheHelper.AddOrUpdateTransmissionConfigCache(transmissionConfigInfoResult);
+                var result = Helper.TransmissionConfigCacheHelper.AddOrUpdateTransmissionConfigCache(lclCache);
                 return result.TransmissionConfiguration;
             }
         }
@@ -194,8 +193,7 @@ public class TransmissionConfigProxy : ITransmissionConfigProxy
                 }
                 else
                 {
-                    ApiErrorResponse? errResponse = null;
-                    if (Helper.JsonValidateHelper.TryParseJson(responseContent, out errResponse) && errResponse != null)
+                    if (Helper.JsonValidateHelper.TryParseJson(responseContent, out ApiErrorResponse? errResponse) && errResponse != null)
                     {
                         //Add Transmission Config Ctrl config to in-memory cache
                         AddTransmissionConfigCtrlToMemoryCache(errResponse);

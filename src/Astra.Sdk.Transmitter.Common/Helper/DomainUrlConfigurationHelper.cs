@@ -50,42 +50,26 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
 
         public string GetEventIntakeUrl()
         {
-            string eventIntakeUrl;
-
             // DDC URL
-            eventIntakeUrl = absoluteUriDDC + "eventintake/api/v1/payload";
-
-            return eventIntakeUrl;
+            return absoluteUriDDC + "eventintake/api/v1/payload";
         }
 
         public string GetBlobIntakeUrl()
         {
-            string BlobIntakeUrl;
-
             // DDC URL
-            BlobIntakeUrl = absoluteUriDDC + "blobintake/api/v1/payload";
-
-            return BlobIntakeUrl;
+            return absoluteUriDDC + "blobintake/api/v1/payload";
         }
 
         public string GetBlobIntakeOnDemandUrl()
         {
-            string BlobIntakeUrl;
-
             // DDC URL
-            BlobIntakeUrl = absoluteUriDDC + "ondemandintake/api/v1/payload";
-
-            return BlobIntakeUrl;
+            return absoluteUriDDC + "ondemandintake/api/v1/payload";
         }
 
         public string GetTxConfigUrl()
         {
-            string txConfigUrl;
-
             // Azure URL
-            txConfigUrl = absoluteUriAzure + "transmission/api/v1/configuration";
-
-            return txConfigUrl;
+            return absoluteUriAzure + "transmission/api/v1/configuration";
         }
     }
 }

@@ -58,9 +58,9 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
             {
                 Proxy = proxySettings == null ? GetDefaultProxy() : GetWebProxy(proxySettings),
                 UseProxy = true,
-                ConnectTimeout = TimeSpan.FromSeconds((double)httpTcpConnectionPolicy.HttpHandConnectTimeoutInSec.Value),
-                PooledConnectionLifetime = TimeSpan.FromMinutes((double)httpTcpConnectionPolicy.PooledConnectionLifetimeInMin.Value),
-                PooledConnectionIdleTimeout = TimeSpan.FromSeconds((double)httpTcpConnectionPolicy.PooledConnectionIdleTimeoutInSec.Value),
+                ConnectTimeout = TimeSpan.FromSeconds(httpTcpConnectionPolicy.HttpHandConnectTimeoutInSec.Value),
+                PooledConnectionLifetime = TimeSpan.FromMinutes(httpTcpConnectionPolicy.PooledConnectionLifetimeInMin.Value),
+                PooledConnectionIdleTimeout = TimeSpan.FromSeconds(httpTcpConnectionPolicy.PooledConnectionIdleTimeoutInSec.Value),
                 MaxConnectionsPerServer = httpTcpConnectionPolicy.MaxConnectionsPerServerKey.Value
             };
         }

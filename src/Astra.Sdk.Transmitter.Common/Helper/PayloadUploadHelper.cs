@@ -82,7 +82,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
             if (httpPollyRetryPolicy != null)
             {
                 var retryEnabled = httpPollyRetryPolicy.HttpRetryEnabled;
-                if (retryEnabled != null && retryEnabled == true)
+                if (retryEnabled == true)
                 {
                     // extract retry entities
                     int waitAndRetryMaxRetryCount = httpPollyRetryPolicy.HttpRetryCount.Value;

@@ -328,9 +328,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                     && minDuration > 0
                     && minDuration.Value < maxDuration.Value)
                 {
-                    int retrytime = TransmissioUploadLimitHelper.GetRetryDelay(minDuration.Value, maxDuration.Value, maxRetryAttempt, retryCount);
-
-                    return retrytime;
+                    return TransmissioUploadLimitHelper.GetRetryDelay(minDuration.Value, maxDuration.Value, maxRetryAttempt, retryCount);
                 }
             }
             catch (Exception ex)

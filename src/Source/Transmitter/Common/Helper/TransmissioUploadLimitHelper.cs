@@ -181,7 +181,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
         public static int GetRetryDelay(int minDelay, int maxDelay, int totalAttempts, int retryCount)
         {
             var random = new Random(deviceRandomSeed + retryCount);
-            double randomFactor = random.NextDouble() * 1 + 0.5; // Generates a value between 0.5 and 1.5
+            double randomFactor = random.NextDouble() + 0.5; // Generates a value between 0.5 and 1.5
 
             double retryPercentage = (double)retryCount / totalAttempts;
 
@@ -213,8 +213,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                         }
 
                         // Current day upload count , Lets add for our calculation
-                        var uploadCount = int.TryParse(counterTempData[0], out var count) ? count : 0;
-                        return uploadCount;
+                        return int.TryParse(counterTempData[0], out var count) ? count : 0;
                     }
                     return 0;
                 }
@@ -250,8 +249,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                         }
 
                         // Current day upload count , Lets add for our calculation
-                        var uploadCount = int.TryParse(counterTempData[0], out var count) ? count : 0;
-                        return uploadCount;
+                        return int.TryParse(counterTempData[0], out var count) ? count : 0;
                     }
                     return 0;
                 }
