@@ -16,7 +16,6 @@ public class Retry
     public static readonly HttpStatusCode[] httpStatusCodes =
     [
         HttpStatusCode.RequestTimeout, // 408
-        HttpStatusCode.RequestTimeout, // 408
         HttpStatusCode.InternalServerError, // 500
         HttpStatusCode.BadGateway, // 502
         HttpStatusCode.ServiceUnavailable, // 503

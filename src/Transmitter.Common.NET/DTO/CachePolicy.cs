@@ -150,7 +150,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
                 .SetAbsoluteExpiration(absoluteExpiration)
                 .AddExpirationToken(cancellationChangeToken);
 
-            MemoryCache.Set("Uploadlimits", uploadLimits, cacheEntryOptions);
+            MemoryCache.Set(Constant.UploadLimits, uploadLimits, cacheEntryOptions);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         {
             if (MemoryCache != null)
             {
-                if (MemoryCache.TryGetValue("Uploadlimits", out Dictionary<string, string> uploadLimits))
+                if (MemoryCache.TryGetValue(Constant.UploadLimits, out Dictionary<string, string> uploadLimits))
                 {
                     return uploadLimits;
                 }
@@ -184,7 +184,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
                 .SetAbsoluteExpiration(absoluteExpiration)
                 .AddExpirationToken(cancellationChangeToken);
 
-            MemoryCache.Set("Uploadlimits", uploadLimits, cacheEntryOptions);
+            MemoryCache.Set(Constant.UploadLimits, uploadLimits, cacheEntryOptions);
         }
 
         /// <summary>
@@ -194,7 +194,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         {
             if (MemoryCache != null)
             {
-                if (MemoryCache.TryGetValue("Uploadlimits", out Dictionary<string, string> uploadLimits))
+                if (MemoryCache.TryGetValue(Constant.UploadLimits, out Dictionary<string, string> uploadLimits))
                 {
                     return uploadLimits;
                 }
@@ -218,7 +218,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
                 .SetAbsoluteExpiration(absoluteExpiration)
                 .AddExpirationToken(cancellationChangeToken);
 
-            MemoryCache.Set("CJWTToken", token, cacheEntryOptions);
+            MemoryCache.Set(Constant.CacheJWTToken, token, cacheEntryOptions);
         }
 
         /// <summary>
@@ -228,7 +228,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         {
             if (MemoryCache != null)
             {
-                if (MemoryCache.TryGetValue("CJWTToken", out string token))
+                if (MemoryCache.TryGetValue(Constant.CacheJWTToken, out string token))
                 {
                     return token;
                 }
@@ -255,10 +255,9 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
                 .SetAbsoluteExpiration(absoluteExpiration)
                 .AddExpirationToken(cancellationChangeToken);
 
-            string strKey = "txctrlcnfg";
-            if (MemoryCache.TryGetValue(strKey, out DisableTransmissionControlConfig _) == false)
+            if (MemoryCache.TryGetValue(Constant.ControlTransmissionConfigurationKey, out DisableTransmissionControlConfig _) == false)
             {
-                MemoryCache.Set(strKey, disableTransmissionControlConfig, cacheEntryOptions);
+                MemoryCache.Set(Constant.ControlTransmissionConfigurationKey, disableTransmissionControlConfig, cacheEntryOptions);
             }
         }
 
@@ -270,7 +269,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         {
             if (MemoryCache != null)
             {
-                if (MemoryCache.TryGetValue("txctrlcnfg", out DisableTransmissionControlConfig disableTransmissionControlConfig))
+                if (MemoryCache.TryGetValue(Constant.ControlTransmissionConfigurationKey, out DisableTransmissionControlConfig disableTransmissionControlConfig))
                 {
                     return disableTransmissionControlConfig;
                 }

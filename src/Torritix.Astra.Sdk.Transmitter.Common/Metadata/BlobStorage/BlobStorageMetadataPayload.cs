@@ -19,7 +19,7 @@ public static class BlobStorageMetadataPayload
         int ingestionType, Guid eventId)
     {
         string utctimestamp = DateTime.UtcNow.ToString(
-            "yyyy-MM-dd'T'HH:mm:ss.FFFFFFFZ",
+            Constant.TimeUtcFormat,
             CultureInfo.InvariantCulture);
 
         return new BlobMetadataProfiles
@@ -54,7 +54,7 @@ public static class BlobStorageMetadataPayload
         int ingestionType, Guid eventId)
     {
         string utctimestamp = DateTime.UtcNow.ToString(
-            "yyyy-MM-dd'T'HH:mm:ss.FFFFFFFZ",
+            Constant.TimeUtcFormat,
             CultureInfo.InvariantCulture);
 
         return new FileMetadataProfiles

@@ -50,7 +50,7 @@ public static class EventHubMetadataPayload
         }
 
         string utctimestamp = DateTime.UtcNow.ToString(
-            "yyyy-MM-dd'T'HH:mm:ss.FFFFFFFZ", CultureInfo.InvariantCulture);
+            Constant.TimeUtcFormat, CultureInfo.InvariantCulture);
         metadata.Payload = message.Payload;
 
         metadata.Metadata =

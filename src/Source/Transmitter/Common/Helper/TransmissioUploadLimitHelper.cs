@@ -75,7 +75,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                         try
                         {
                             var serializedData = JsonConvert.SerializeObject(cachedUploadLimits);
-                            DataPersistentStorageSubscriber.OnCacheModification?.Invoke("Uploadlimits", serializedData);
+                            DataPersistentStorageSubscriber.OnCacheModification?.Invoke(Constant.UploadLimits, serializedData);
                             SDKLogger.Debug("Persistent store is upserted with the new upload limit. " + serializedData);
 
                         }
@@ -143,7 +143,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
                         try
                         {
                             var serializedData = JsonConvert.SerializeObject(cachedUploadLimits);
-                            DataPersistentStorageSubscriber.OnCacheModification?.Invoke("Uploadlimits", serializedData);
+                            DataPersistentStorageSubscriber.OnCacheModification?.Invoke(Constant.UploadLimits, serializedData);
                             SDKLogger.Debug("Persistent store is upserted with the new failed upload limit. " + serializedData);
 
                         }
@@ -286,7 +286,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
         {
             try
             {
-                var serializedDataString = DataPersistentStorageSubscriber.GetCache?.Invoke("Uploadlimits");
+                var serializedDataString = DataPersistentStorageSubscriber.GetCache?.Invoke(Constant.UploadLimits);
                 if (!string.IsNullOrEmpty(serializedDataString))
                 {
 
@@ -310,7 +310,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Helper
         {
             try
             {
-                var serializedDataString = DataPersistentStorageSubscriber.GetCache?.Invoke("Uploadlimits");
+                var serializedDataString = DataPersistentStorageSubscriber.GetCache?.Invoke(Constant.UploadLimits);
                 if (!string.IsNullOrEmpty(serializedDataString))
                 {
 
