@@ -226,7 +226,7 @@ public class TransmissionConfigProxy : ITransmissionConfigProxy
         }
         catch (Exception ex) when (ex is not UnAuthorizedDeviceRegException)
         {
-            string exMsg = ex.Message.Contains(Exceptions.InternetProxyExceptionHandler.NO_HOST_KNOWN_ERROR) ? Exceptions.InternetProxyExceptionHandler.NO_INTENRET_EXCEPTION_MESSAGE : ex.Message;
+            string exMsg = ex.Message.Contains(Exceptions.InternetProxyExceptionHandler.NO_HOST_KNOWN_ERROR) ? Exceptions.InternetProxyExceptionHandler.NO_INTERNET_EXCEPTION_MESSAGE : ex.Message;
             Exceptions.InternetProxyExceptionHandler.CheckForAndThrowProxySettingsException(clientConfiguration.UserProxy, ex);
 
             throw new Exception($"TX service response failed with CID:{correlationId}: {exMsg}.");

@@ -22,7 +22,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common
         public const string UploadType = "upt";
         public const string RouteType = "rot";
         public const string DEIP = "deip";
-        public const string BlobInatkePolicyKey = "dbip";
+        public const string BlobIntakePolicyKey = "dbip";
         public static int[] SchemaIdsForHWPayload = { 1000, 1003, 1004, 1010, 1012, 1013, 1014, 1015, 1016, 1017, 1018, 1019, 1020 };
         public static int[] SchemaIdsForPlatinum = { 2000, 2200, 20000, 21000 };
         public const string URL = "url";
@@ -94,20 +94,20 @@ namespace Torritix.Astra.Sdk.Transmitter.Common
         public const string TransmissionConfigKey = "transcnf";
         public const string SchemasKey = "schms";
         public const string UseCacheKey = "usecache";
-        public const string RukeKey = "rulekey";
+        public const string RuleKey = "rulekey";
         public const string SerializationTypeKey = "stype";
         public const string MaxConnectionsPerServerKey = "mcps";
         public const string HttpHandConnectTimeoutInSec = "hctis";
         public const string PooledConnectionLifetimeInMin = "pclim";
         public const string PooledConnectionIdleTimeoutInSec = "pcitim";
         public const string DisableRequestLimitValidationKey = "drlv";
-        public const string TxActioIgnForDisTelemetryKey = "taidt";
+        public const string TxActionIgnForDisTelemetryKey = "taidt";
         public const string DisableDurationInMinuteKey = "disdt";
         public const string EnableDurationErrorCodesKey = "edec";
         public const string UploadCountKey = "cnt";
         public const string FailedUploadCountKey = "fcnt";
-        public const string QuotaTransmissionActiontKey = "qeta";
-        public const string FailedQuotaTxActiontKey = "fqeta";
+        public const string QuotaTransmissionActionKey = "qeta";
+        public const string FailedQuotaTxActionKey = "fqeta";
         public const string UploadCountDailyLimitKey = "ucdl";
         public const string DisableDurationErrorCodesKey = "dsercd";
         public const string SAAppIdsKey = "SAAppIds";
@@ -140,9 +140,9 @@ namespace Torritix.Astra.Sdk.Transmitter.Common
         public const string ControlTransmissionConfigurationKey = "txctrlcnfg";
         public const int DefaultTransmissionTypeLargePayload = 1;
         public const int SchemaIdCountToDesInJson = 1;
-        public const string SerializationConfiFailedMessage = "Failed to get serialization config.";
+        public const string SerializationConfigFailedMessage = "Failed to get serialization config.";
         public const string OrchestrationConfigFailedMessage = "Failed to get orchestration config.";
-        public const string EndpointConfiFailedMessage = "Failed to get endpoint config.";
+        public const string EndpointConfigFailedMessage = "Failed to get endpoint config.";
         public const string DisableTelemetryMessage = "Transmission is disabled.";
         public const string CacheJWTToken = "CJWTToken";
     }

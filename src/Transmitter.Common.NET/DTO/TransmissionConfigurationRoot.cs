@@ -24,7 +24,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         /// <summary>
         /// Gets or sets a value indicating the rule key
         /// </summary>
-        [JsonProperty(Constant.RukeKey)]
+        [JsonProperty(Constant.RuleKey)]
         public string RuleKey { get; set; }
 
         /// <summary>

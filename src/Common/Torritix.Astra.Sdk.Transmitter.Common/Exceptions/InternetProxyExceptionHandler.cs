@@ -18,7 +18,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Exceptions
     {
         private const string NATIVE_ERROR_CODE = "NativeErrorCode";
         private const string HTTP_EXCEPTION_MESSAGE_KEY = "Message";
-        public const string NO_INTENRET_EXCEPTION_MESSAGE = "Network disconnected or No such host is known.";
+        public const string NO_INTERNET_EXCEPTION_MESSAGE = "Network disconnected or No such host is known.";
         public const string NO_HOST_KNOWN_ERROR = "No such host is known";
         internal const string POLICY_DOWN_EXCEPTION_MESSAGE = "Policy API is down";
 
@@ -51,7 +51,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Exceptions
                     {
                         if (!NetworkInterface.GetIsNetworkAvailable())
                         {
-                            throw new NoInternetException(NO_INTENRET_EXCEPTION_MESSAGE);
+                            throw new NoInternetException(NO_INTERNET_EXCEPTION_MESSAGE);
                         }
                         else
                         {
@@ -97,7 +97,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.Exceptions
                             if (int.TryParse(httpExceptionMessage[NATIVE_ERROR_CODE].ToString(), out var nativeErrorCode) &&
                                 Enum.IsDefined(typeof(HttpNativeErrorCode), nativeErrorCode))
                             {
-                                throw new NoInternetException(NO_INTENRET_EXCEPTION_MESSAGE);
+                                throw new NoInternetException(NO_INTERNET_EXCEPTION_MESSAGE);
                             }
                             else
                             {

@@ -96,7 +96,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO.Transmission
         /// <summary>
         /// Gets or sets a value indicating the blob intake payload policy
         /// </summary>
-        [JsonProperty(Constant.BlobInatkePolicyKey)]
+        [JsonProperty(Constant.BlobIntakePolicyKey)]
         public BlobIntakePayloadPolicy BlobIntakePayloadPolicy { get; set; }
     }
 }

@@ -24,13 +24,13 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO.Transmission
         /// <summary>
         /// Gets or sets a value indicating the transmission action when the upload limit is exceeded
         /// </summary>
-        [JsonProperty(Constant.QuotaTransmissionActiontKey)]
+        [JsonProperty(Constant.QuotaTransmissionActionKey)]
         public int? QuotaTransmissionActionKey { get; set; }
 
         /// <summary>
         /// Gets or sets a value indicating the transmission action when the failed upload limit is exceeded
         /// </summary>
-        [JsonProperty(Constant.FailedQuotaTxActiontKey)]
+        [JsonProperty(Constant.FailedQuotaTxActionKey)]
         public int? FailedQuotaTxActionKey { get; set; }
     }
 }
