@@ -79,9 +79,9 @@ public class ServerOffsetCacheHelper
                 lock (InstanceLock)
                 {
                     string epochServerDT = errorResponse?.Error?.EpochServerDateTime;
-                    if (long.TryParse(epochServerDT, out long epocDateTime))
+                    if (long.TryParse(epochServerDT, out long epochDateTime))
                     {
-                        DateTimeOffset endpointDateTimeOffset = DateTimeOffset.FromUnixTimeSeconds(epocDateTime);
+                        DateTimeOffset endpointDateTimeOffset = DateTimeOffset.FromUnixTimeSeconds(epochDateTime);
                         DateTimeOffset thisMachineDateTimeOffset = DateTimeOffset.UtcNow;
                         _currentServerOffsetTimeSpan = endpointDateTimeOffset - thisMachineDateTimeOffset;
 
