@@ -38,7 +38,7 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         /// <summary>
         /// Gets or sets a value indicating MemoryCache.
         /// </summary>
-        private static IMemoryCache? MemoryCache { get; set; } = new MemoryCache(new MemoryCacheOptions());
+        private static IMemoryCache? MemoryCache { get; } = new MemoryCache(new MemoryCacheOptions());
 
         /// <summary>
         /// Adds the disable API configuration to the cache under the given key, with its expiry time.
@@ -49,7 +49,6 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         {
             DisableApiConfiguration disableApiConfiguration = new() { DisableNextAPICallDurationInMin = durationToDisableCallToAPI };
 
-            MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
             var timeToLive = TimeSpan.FromMinutes(durationToDisableCallToAPI);
             DateTime absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
@@ -103,8 +102,6 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         /// </summary>
         public void AddTransmissionConfigToMemoryCache(TransmissionConfigurationRoot transmissionConfiguration)
         {
-            MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
-
             var timeToLive = TimeSpan.FromMinutes(transmissionConfiguration.CacheTimeInMinutes);
             var absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
@@ -139,7 +136,6 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         /// </summary>
         public void AddUploadLimitsToMemoryCache(Dictionary<string, string> uploadLimits)
         {
-            MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
             var timeToLive = TimeSpan.FromMinutes(1440);
             var absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
@@ -173,7 +169,6 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         /// </summary>
         public void AddFailedUploadLimitsToMemoryCache(Dictionary<string, string> uploadLimits)
         {
-            MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
             var timeToLive = TimeSpan.FromMinutes(1440);
             var absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
@@ -207,7 +202,6 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         /// </summary>
         public void AddTokenToMemoryCache(string token, int cacheMinutes)
         {
-            MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
             var timeToLive = TimeSpan.FromMinutes(cacheMinutes);
             var absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
@@ -244,7 +238,6 @@ namespace Torritix.Astra.Sdk.Transmitter.Common.DTO
         {
             var disableTransmissionControlConfig = new DisableTransmissionControlConfig { DisableTransmissionDurationInMinutes = disableTransmissionDurationInMinutes };
 
-            MemoryCache ??= new MemoryCache(new MemoryCacheOptions());
             var timeToLive = TimeSpan.FromMinutes(disableTransmissionDurationInMinutes);
             DateTime absoluteExpiration = DateTime.Now.Add(timeToLive);
             var cancellationTokenSource = new CancellationTokenSource(timeToLive);
