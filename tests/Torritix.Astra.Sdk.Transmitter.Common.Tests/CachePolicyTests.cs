@@ -22,7 +22,7 @@ public class CachePolicyTests
         Assert.Equal(1, CachePolicy.Instance.GetCachedTransmissionCtrlConfigInfo().DisableTransmissionDurationInMinutes);
         // The period is lifted again, so that the other tests reach the configuration service.
         var memoryCache = (IMemoryCache)typeof(CachePolicy).GetProperty("MemoryCache", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
-        memoryCache.Remove("txctrlcnfg");
+        memoryCache.Remove(Constant.ControlTransmissionConfigurationKey);
         Assert.Null(CachePolicy.Instance.GetCachedTransmissionCtrlConfigInfo());
     }
 
